@@ -98,11 +98,10 @@ public static class Scenes
 
     static IEnumerator PlayClip((float at, Action call)[] events)
     {
-        float done = 0;
+        float start = Time.time;
         foreach ((float at, Action call) in events)
         {
-            yield return new WaitForSeconds(at - done);
-            done = at;
+            if (Time.time < start + at - 0.001f) yield return new WaitUntil(() => Time.time >= start + at - 0.001f);
             call();
         }
     }

@@ -179,7 +179,11 @@ namespace UnityEngine
         /// <summary>Ends everything, for a fresh start (tests).</summary>
         public static void Reset()
         {
-            foreach (GameObject go in objects.ToList()) go.destroyed = true;
+            foreach (GameObject go in objects.ToList())
+            {
+                go.destroyed = true;
+                foreach (Component c in go.components) c.destroyed = true;
+            }
             objects.Clear(); routines.Clear(); invokes.Clear(); toDestroy.Clear(); Logs.Clear();
             time = 0; pendingScene = null; sceneName = null;
         }

@@ -62,4 +62,31 @@ public static class Play
             Do("click OpenQuestion Keybord.PressLetter " + button.name.Substring(7));
         }
     }
+
+    /// <summary>Opens the game field on a stored game of player1 (red, to move) against the computer.</summary>
+    public static Game Field(int[] cellValues = null, string language = "English", Action<Game> setup = null)
+    {
+        Start("GameField", language);
+        Game game = new Game { redPlayerId = "player1", bluePlayerId = "AI Dana", bluePlayerName = "Dana", aiGame = true, aiColor = "blue", lastTurn = DateTime.UtcNow.ToString() };
+        if (cellValues != null) game.cellValues = cellValues;
+        string[] categories = { "sport", "music", "art", "geography" };
+        for (int i = 0; i < 20; i++) game.cellCategories[i] = categories[i % 4];
+        setup?.Invoke(game);
+        SessionHandler.Instance.currentSession = game;
+        Do("wait 2", "click StartingPopup StartingPopup.ClosePopup");
+        return game;
+    }
+
+    /// <summary>Taps a cell and, where its question is not of the asked kind, switches it until it is.</summary>
+    public static void Ask(int x, int y, bool open)
+    {
+        Do("tap Cell" + x + "," + y);
+        while (Obj("OpenQuestion").activeSelf != open)
+            Do("click GameField GamePlay.LoadQuestion " + Cell(x, y).cellValue + "|false|true|false");
+    }
+
+    public static int[] Board(string rows)
+    {
+        return rows.Replace(" ", "").Select(c => c - '0').ToArray();
+    }
 }
