@@ -28,8 +28,9 @@ public static class Program
     }
 
     /// <summary>
-    /// "wait SECONDS", "tap OBJECT", "click OBJECT COMPONENT.METHOD [ARG|ARG...]", "show". An object
-    /// is named as in the scene; "NAME#2" is the third active object of that name.
+    /// "wait SECONDS", "tap OBJECT", "drag OBJECT", "type OBJECT TEXT", "click OBJECT
+    /// COMPONENT.METHOD [ARG|ARG...]", "show". An object is named as in the scene; "NAME#2" is the
+    /// third of that name. Taps, drags and typing reach active objects only; a click reaches any.
     /// </summary>
     public static void Do(string line)
     {
@@ -39,14 +40,20 @@ public static class Program
             case "wait": Engine.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); return;
             case "show": Console.WriteLine(Screen()); return;
             case "tap":
-                GameObject tapped = Find(words[1]);
+                GameObject tapped = Find(words[1], true);
                 PointerEventData data = new PointerEventData { position = tapped.transform.position };
                 foreach (IPointerDownHandler h in tapped.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
                 foreach (IPointerClickHandler h in tapped.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
                 foreach (IPointerUpHandler h in tapped.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
                 break;
+            case "drag":
+                foreach (IDragHandler h in Find(words[1], true).GetComponents<IDragHandler>()) h.OnDrag(new PointerEventData());
+                break;
+            case "type":
+                Find(words[1], true).GetComponent<Text>().text = string.Join(" ", words.Skip(2));
+                break;
             case "click":
-                GameObject target = Find(words[1]);
+                GameObject target = Find(words[1], false);
                 string[] call = words[2].Split('.');
                 object receiver = call[0] == "GameObject" ? target : target.GetComponents<Component>().First(c => c.GetType().Name == call[0]);
                 string[] values = words.Length > 3 ? words[3].Split('|') : new string[0];
@@ -59,12 +66,12 @@ public static class Program
         Engine.Frame();
     }
 
-    static GameObject Find(string name)
+    static GameObject Find(string name, bool activeOnly)
     {
         string[] parts = name.Split('#');
         int index = parts.Length > 1 ? int.Parse(parts[1]) : 0;
-        return Engine.objects.Where(go => go.name == parts[0] && go.activeInHierarchy).ElementAtOrDefault(index)
-            ?? throw new ArgumentException("No active object named " + name);
+        return Engine.objects.Where(go => go.name == parts[0] && (go.activeInHierarchy || !activeOnly)).ElementAtOrDefault(index)
+            ?? throw new ArgumentException("No object named " + name);
     }
 
     /// <summary>The active texts and the board's cells (type: 0 free, 1 red, 2 blue, 3 black, then the category).</summary>

@@ -169,6 +169,7 @@ public static class Scenes
         home.previewWindow = preview;
         home.fieldPreview = preview.AddComponent<FieldPreview>();
         TriggerCells trigger = BoardParts(preview, null, home.fieldPreview.cells = Board(preview, null));
+        home.aiScript.pathChecker = preview.GetComponent<PathChecker>();
         home.previewAnimator = preview.AddComponent<Animator>();
         home.previewAnimator.onTrigger = name =>
             Clip(trigger, (0.3f, trigger.SetsCellType), (0.6f, trigger.DrawPaths), (1f, trigger.HighlightCells));
@@ -176,7 +177,8 @@ public static class Scenes
 
     static void Popup(GameObject root)
     {
-        PopupSystem popup = Add<PopupSystem>("Popup", root, false);
+        // Active in the scene, so that its Awake has run before the first ShowPopup.
+        PopupSystem popup = Add<PopupSystem>("Popup", root);
         popup.popupText = Label("PopupText", popup.gameObject);
         popup.cancelBtnText = Label("CancelText", popup.gameObject);
         popup.storeBtn = Obj("StoreButton", popup.gameObject);

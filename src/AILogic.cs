@@ -13,6 +13,10 @@ public class AILogic : MonoBehaviour {
     /// </summary>
     public HomeScreen homeScreenScript;
     /// <summary>
+    /// Finds blue's winning chain on SessionHandler's session
+    /// </summary>
+    public PathChecker pathChecker;
+    /// <summary>
     /// Lists of all red connected cells path
     /// </summary>
     private List<List<int[]>> allPaths;
@@ -363,7 +367,7 @@ public class AILogic : MonoBehaviour {
             // First of all we need to find any red cell that can still be extended
             for(int i = 0; i < 5; i++)
             {
-                for ( int j = 0; j < 3; j++)
+                for ( int j = 0; j < 4; j++)
                 {
                     if (!hasFoundStartingPosition)
                     {
@@ -483,7 +487,7 @@ public class AILogic : MonoBehaviour {
                 bool hasFoundRandomPosition = false;
                 for (int i = 0; i < 5; i++)
                 {
-                    for (int j = 0; j < 3; j++)
+                    for (int j = 0; j < 4; j++)
                     {
                         // The flag limits this scan to a single attempt, whether that answer is
                         // right or wrong.
@@ -549,7 +553,7 @@ public class AILogic : MonoBehaviour {
             int yCoord = 0;
             bool hasFoundStartingPosition = false;
             // First of all we need to find any blue cell that we haven't won yet
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < 4; i++)
             {
                 for (int j = 0; j < 5; j++)
                 {
@@ -631,7 +635,8 @@ public class AILogic : MonoBehaviour {
                     // The blue AI always writes 2, because this branch runs only when the local
                     // player is not blue.
                     oppTurnGame.cellValues[position] = 2;
-                    if (IsThereWinningPathForRed(oppTurnGame.cellValues))
+                    SessionHandler.Instance.currentSession = oppTurnGame;
+                    if (pathChecker.IsThereWinningPathForBlue())
                     {
                         oppTurnGame.finished = true;
                         oppTurnGame.redWins = false;
@@ -664,7 +669,7 @@ public class AILogic : MonoBehaviour {
             {
                 // if no winning cell found we just didn't win
                 bool hasFoundRandomPosition = false;
-                for (int i = 0; i < 3; i++)
+                for (int i = 0; i < 4; i++)
                 {
                     for (int j = 0; j < 5; j++)
                     {
@@ -679,7 +684,8 @@ public class AILogic : MonoBehaviour {
                                 {
                                     Debug.Log("BLUE AI: answers correct");
                                     oppTurnGame.cellValues[index] = 2;
-                                    if (IsThereWinningPathForRed(oppTurnGame.cellValues))
+                                    SessionHandler.Instance.currentSession = oppTurnGame;
+                                    if (pathChecker.IsThereWinningPathForBlue())
                                     {
                                         oppTurnGame.finished = true;
                                         oppTurnGame.redWins = false;

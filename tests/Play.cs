@@ -11,12 +11,12 @@ using Xunit;
 /// <summary>Starts the game in a scene as the start does, and reads what the player sees.</summary>
 public static class Play
 {
-    public static Settings Start(string scene, string language = "English", string data = null)
+    public static Settings Start(string scene, string language = "English", string data = null, string platform = "Android")
     {
         Engine.EchoLogs = false;
         string file = Path.GetTempFileName();
         File.WriteAllText(file, data ?? File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "app42-data.json")));
-        Settings settings = new Settings { language = language, app42Data = file };
+        Settings settings = new Settings { language = language, app42Data = file, platform = platform };
         Scenes.Start(settings, scene);
         return settings;
     }
