@@ -16,7 +16,8 @@ public class Settings
     public string platform = "Android";
     public int coins = 20;
     public string app42Data = "app42-data.json";
-    public Dictionary<string, string> webHosts = new Dictionary<string, string>();
+    // The photos' host, pointed at this machine: a run reaches no outside address.
+    public Dictionary<string, string> webHosts = new Dictionary<string, string> { { "graph.facebook.com", "127.0.0.1:8080" } };
 
     public static Settings Load(string path)
     {

@@ -141,7 +141,6 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(string methodName) { Engine.Stop(r => r.owner == this && r.name == methodName); }
-        public void StopAllCoroutines() { Engine.Stop(r => r.owner == this); }
 
         public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, 0); }
 

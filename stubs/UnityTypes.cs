@@ -37,7 +37,6 @@ namespace UnityEngine
         public float r, g, b, a;
         public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static Color white { get { return new Color(1, 1, 1); } }
-        public override string ToString() { return "RGBA(" + r.ToString("0.000") + ", " + g.ToString("0.000") + ", " + b.ToString("0.000") + ", " + a.ToString("0.000") + ")"; }
     }
 
     public struct Rect
@@ -57,13 +56,11 @@ namespace UnityEngine
         static System.Random source = new System.Random();
         public static void InitState(int seed) { source = new System.Random(seed); }
         public static int Range(int min, int max) { return max <= min ? min : source.Next(min, max); }
-        public static float Range(float min, float max) { return min + (float)source.NextDouble() * (max - min); }
     }
 
     public static class Time
     {
         public static float time { get { return (float)Engine.time; } }
-        public static float deltaTime { get { return Engine.FrameSeconds; } }
     }
 
     public static class Debug
@@ -238,9 +235,7 @@ namespace UnityEngine
 
         // The frame waits for the download, so a run stays in step with the clock.
         public override bool keepWaiting { get { try { download.Wait(); } catch (Exception) { } return false; } }
-        public bool isDone { get { return download.IsCompleted; } }
         public string error { get { return download.IsFaulted ? download.Exception.InnerException.Message : null; } }
-        public byte[] bytes { get { return error == null ? download.Result : null; } }
 
         public Texture2D texture
         {

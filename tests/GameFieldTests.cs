@@ -106,6 +106,19 @@ public class GameFieldTests
     }
 
     [Fact]
+    public void OpeningALetterTakesBackWrongLettersAndPressesTheNextRightOne()
+    {
+        Play.Field();
+        Play.Ask(1, 0, true);
+        string answer = Play.Right().text.ToUpper();
+        GameObject wrong = Engine.objects.First(go => go.name.StartsWith("Letter ") && go.GetComponent<Text>().text != answer.Substring(0, 1));
+        Play.Do("click OpenQuestion Keybord.PressLetter " + wrong.name.Substring(7), "click QuestionTab QuestionTab.LetterAddAction");
+        Assert.Equal(answer.Substring(0, 1) + new string('_', answer.Length - 1), Play.Text("Word"));
+        Assert.True(wrong.activeSelf);
+        Assert.Equal(0, GamePlay.numberOfFreeLetters);
+    }
+
+    [Fact]
     public void TheTimerCountsDownWarnsAndRunsOut()
     {
         Play.Field();
