@@ -76,7 +76,7 @@ public class GamePlay : MonoBehaviour
 
     bool IsLocalRed()
     {
-        return SessionHandler.Instance.currentSession.redPlayerId == MainGameManager.Instance.LocalPlayerId;
+        return SessionHandler.Instance.currentSession.ColorOf(MainGameManager.Instance.LocalPlayerId) == "red";
     }
 
     /// <summary>
