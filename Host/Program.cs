@@ -14,7 +14,7 @@ public static class Program
     public static void Main(string[] args)
     {
         string settingsPath = Environment.GetEnvironmentVariable("GAME_SETTINGS") ?? System.IO.Path.Combine(AppContext.BaseDirectory, "settings.json");
-        Scenes.Start(Settings.Load(settingsPath));
+        Scenes.Start(Settings.Load(settingsPath), args.Length > 0 ? args[0] : "Intro");
         string line;
         while ((line = Console.ReadLine()) != null)
         {
@@ -22,26 +22,33 @@ public static class Program
             if (line == "" || line.StartsWith("#")) continue;
             Console.WriteLine("> " + line);
             try { Do(line); }
-            catch (Exception e) { Console.WriteLine("Error: " + e.Message); }
+            catch (Exception e) { Console.WriteLine("Error: " + (e.InnerException ?? e).Message); }
         }
         Console.WriteLine(Screen());
     }
 
     /// <summary>
-    /// "wait SECONDS", "tap OBJECT", "drag OBJECT", "type OBJECT TEXT", "click OBJECT
+    /// "wait SECONDS", "tap OBJECT [DX DY]", "drag OBJECT", "type OBJECT TEXT", "click OBJECT
     /// COMPONENT.METHOD [ARG|ARG...]", "show". An object is named as in the scene; "NAME#2" is the
-    /// third of that name. Taps, drags and typing reach active objects only; a click reaches any.
+    /// third of that name. Taps, drags and typing reach active objects only; a click reaches any. A tap
+    /// lands that far from the object's centre, unless its raycast filters let it through.
     /// </summary>
     public static void Do(string line)
     {
         string[] words = line.Split(' ', 4, StringSplitOptions.RemoveEmptyEntries);
         switch (words[0])
         {
-            case "wait": Engine.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)); return;
+            case "wait": Engine.Run(Number(words[1])); return;
             case "show": Console.WriteLine(Screen()); return;
             case "tap":
                 GameObject tapped = Find(words[1], true);
-                PointerEventData data = new PointerEventData { position = tapped.transform.position };
+                Vector2 point = (Vector2)tapped.transform.position + (words.Length > 3 ? new Vector2(Number(words[2]), Number(words[3])) : new Vector2(0, 0));
+                if (tapped.GetComponents<ICanvasRaycastFilter>().Any(f => !f.IsRaycastLocationValid(point, null)))
+                {
+                    Console.WriteLine("The tap went through " + tapped.name);
+                    break;
+                }
+                PointerEventData data = new PointerEventData { position = point };
                 foreach (IPointerDownHandler h in tapped.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
                 foreach (IPointerClickHandler h in tapped.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
                 foreach (IPointerUpHandler h in tapped.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
@@ -59,12 +66,15 @@ public static class Program
                 string[] values = words.Length > 3 ? words[3].Split('|') : new string[0];
                 MethodInfo method = receiver.GetType().GetMethods().First(m => m.Name == call[1] && m.GetParameters().Length == values.Length);
                 object[] arguments = method.GetParameters().Select((p, i) => Convert.ChangeType(values[i], p.ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
-                method.Invoke(receiver, arguments);
+                object result = method.Invoke(receiver, arguments);
+                if (method.ReturnType != typeof(void)) Console.WriteLine("returned " + result);
                 break;
             default: throw new ArgumentException("Unknown command " + words[0]);
         }
         Engine.Frame();
     }
+
+    static float Number(string word) { return float.Parse(word, System.Globalization.CultureInfo.InvariantCulture); }
 
     static GameObject Find(string name, bool activeOnly)
     {
@@ -74,7 +84,10 @@ public static class Program
             ?? throw new ArgumentException("No object named " + name);
     }
 
-    /// <summary>The active texts and the board's cells (type: 0 free, 1 red, 2 blue, 3 black, then the category).</summary>
+    /// <summary>
+    /// The active texts and images (by sprite name, or size where it has none) and the board's cells
+    /// (type: 0 free, 1 red, 2 blue, 3 black, then the category; "*" when highlighted).
+    /// </summary>
     public static string Screen()
     {
         string screen = "== " + Engine.sceneName + " ==\n";
@@ -82,10 +95,13 @@ public static class Program
         {
             Text text = go.GetComponent<Text>();
             if (text && text.text != "") screen += go.name + ": " + text.text.Replace("\n", " / ") + "\n";
+            Image image = go.GetComponent<Image>();
+            if (image && !go.GetComponent<Cell>() && !go.transform.parent?.GetComponent<Cell>())
+                screen += go.name + ": [image" + (image.sprite == null ? "" : " " + (image.sprite.name ?? image.sprite.texture.width + "x" + image.sprite.texture.height)) + "]\n";
         }
         Cell[] cells = Engine.objects.Where(go => go.activeInHierarchy).Select(go => go.GetComponent<Cell>()).Where(c => c != null).ToArray();
         for (int y = 0; y < 4 && cells.Length > 0; y++)
-            screen += string.Join("  ", cells.Where(c => c.cellY == y).OrderBy(c => c.cellX).Select(c => c.cellType + ":" + c.cellValue)) + "\n";
+            screen += string.Join("  ", cells.Where(c => c.cellY == y).OrderBy(c => c.cellX).Select(c => c.cellType + ":" + c.cellValue + (c.highlightedImage.activeSelf ? "*" : ""))) + "\n";
         int paths = Engine.objects.Count(go => go.name.StartsWith("Path ") && go.activeInHierarchy);
         if (paths > 0) screen += "paths: " + paths + "\n";
         return screen;

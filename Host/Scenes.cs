@@ -55,6 +55,8 @@ public static class Scenes
             case "Intro": Intro(); break;
             case "HomeScreen": Home(); break;
             case "GameField": Field(); break;
+            // The question database tool's scene: it numbers the questions and logs the JSON.
+            case "QuestionsDatabase": Obj("QuestionsDatabase").AddComponent<JsonFormatDb>(); break;
             default: throw new ArgumentException("No scene named " + name);
         }
     }
@@ -77,6 +79,7 @@ public static class Scenes
     /// <summary>Blank art and silent clips for every unset sprite and clip field, as dragged into the inspector.</summary>
     static T Assets<T>(T component) where T : Component
     {
+        if (component is Graphic) return component;
         foreach (FieldInfo field in component.GetType().GetFields())
         {
             if (field.GetValue(component) != null) continue;
@@ -178,8 +181,9 @@ public static class Scenes
 
     static void Popup(GameObject root)
     {
-        // Active in the scene, so that its Awake has run before the first ShowPopup.
+        // Active in the scene, so that its Awake has run before the first ShowPopup; closed once awake.
         PopupSystem popup = Add<PopupSystem>("Popup", root);
+        Engine.AfterWake += popup.ClosePopup;
         popup.popupText = Label("PopupText", popup.gameObject);
         popup.cancelBtnText = Label("CancelText", popup.gameObject);
         popup.storeBtn = Obj("StoreButton", popup.gameObject);
@@ -196,7 +200,7 @@ public static class Scenes
             {
                 GameObject go = Obj("Cell" + x + "," + y, parent);
                 go.transform.position = new Vector3(100 + x * 90, 400 - y * 100 - (x % 2) * 50, 0);
-                go.AddComponent<Image>().sprite = Art("hexagon");
+                go.AddComponent<Image>().sprite = Resources.Load<Sprite>("Board/hexagon");
                 go.AddComponent<AlphaRaycastFilter>();
                 Cell cell = Assets(go.AddComponent<Cell>());
                 cell.cellX = x;
@@ -251,9 +255,9 @@ public static class Scenes
         play.freeSwitchesText = Label("FreeSwitches", root);
         play.freeLettersText = Label("FreeLetters", root);
         play.freeBombsText = Label("FreeBombs", root);
-        play.wonChallengePopup = Obj("WonChallengePopup", root, false);
+        play.wonChallengePopup = Add<Image>("WonChallengePopup", root, false).gameObject;
         GameObject board = Obj("Board", root);
-        play.challengeConfirmation = Obj("ChallengeConfirmation", board, false);
+        play.challengeConfirmation = Add<Image>("ChallengeConfirmation", board, false).gameObject;
         play.cells = Board(board, play.challengeConfirmation);
         TriggerCells trigger = BoardParts(board, play, play.cells);
         play.pathDrawScript = trigger.drawPathsScript;
@@ -261,7 +265,7 @@ public static class Scenes
         Add<LoadChallenge>("LoadChallenge", root);
         Popup(root);
         Add<CoinsTrigger>("CoinsTrigger", root).coinsSource = root.AddComponent<AudioSource>();
-        Add<NonActiveInTime>("Flash", root, false);
+        Add<NonActiveInTime>("Flash", root, false).gameObject.AddComponent<Image>();
 
         StartingPopup start = Add<StartingPopup>("StartingPopup", root, false);
         start.tipImage = Add<Image>("TipImage", start.gameObject);

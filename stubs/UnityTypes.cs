@@ -174,7 +174,11 @@ namespace UnityEngine
     {
         public List<string> played = new List<string>();
         public int stops;
-        public void PlayOneShot(AudioClip clip) { played.Add(clip?.name); }
+        public void PlayOneShot(AudioClip clip)
+        {
+            played.Add(clip?.name);
+            if (Engine.EchoLogs) Console.WriteLine("sound: " + clip?.name);
+        }
         public void Stop() { stops++; }
         internal override void Cloned() { played = new List<string>(); }
     }
@@ -241,7 +245,7 @@ namespace UnityEngine
         {
             get
             {
-                Texture2D tex = new Texture2D(8, 8) { name = url };
+                Texture2D tex = new Texture2D(8, 8);
                 if (error == null) tex.LoadImage(download.Result);
                 return tex;
             }

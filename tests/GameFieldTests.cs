@@ -191,6 +191,7 @@ public class GameFieldTests
         Play.Do("click QuestionTab QuestionTab.RemoveWrongAnswer", "click QuestionTab QuestionTab.RemoveWrongAnswer");
         AnswerButton[] buttons = Enumerable.Range(1, 4).Select(i => Play.Get<AnswerButton>("Answer" + i)).ToArray();
         Assert.Equal(2, buttons.Count(b => b.buttonSprite.sprite == b.nonActiveSprite));
+        Assert.Equal(2, Program.Screen().Split("[image nonActiveSprite]").Length - 1);
         Assert.True(buttons[Play.Right().number - 1].btnScript.enabled);
         Assert.Equal(0, GamePlay.numberOfFreeBombs);
         Assert.Equal(20, MainGameManager.Instance.PlayerCoins);
@@ -291,18 +292,15 @@ public class GameFieldTests
     }
 
     [Fact]
-    public void OnlyVisiblePixelsOfAnIrregularSpriteTakeTaps()
+    public void ATapOnACellsTransparentCornerGoesThroughAndOneOnItsCentreLands()
     {
         Play.Field();
-        Texture2D texture = new Texture2D(2, 2);
-        texture.SetPixel(1, 1, new Color(1, 1, 1, 1));
-        GameObject cell = Play.Obj("Cell0,0");
-        cell.GetComponent<Image>().sprite = Sprite.Create(texture, new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));
-        AlphaRaycastFilter filter = cell.GetComponent<AlphaRaycastFilter>();
-        Vector2 centre = cell.transform.position;
-        Assert.True(filter.IsRaycastLocationValid(centre + new Vector2(25, 25), null));
-        Assert.False(filter.IsRaycastLocationValid(centre + new Vector2(-25, 25), null));
-        Assert.False(filter.IsRaycastLocationValid(centre + new Vector2(25, -25), null));
+        Play.Do("tap Cell0,0 -45 45");
+        Assert.False(Play.Cell(0, 0).pressedImage.activeSelf);
+        Assert.Equal("", Play.Text("Question"));
+        Play.Do("tap Cell0,0");
+        Assert.True(Play.Cell(0, 0).pressedImage.activeSelf);
+        Assert.NotEqual("", Play.Text("Question"));
     }
 
     [Fact]

@@ -268,6 +268,7 @@ public class HomeTests
     public void PopupsShowTheirTextsOpenTheStoreAndClose()
     {
         Home(0, 0);
+        Assert.False(Play.Obj("Popup").activeSelf);
         Play.Do("click Popup PopupSystem.ShowPopup No coins|Later|Store|true");
         Assert.Equal("No coins", Play.Text("PopupText"));
         Assert.True(Play.Obj("StoreButton").activeInHierarchy);
@@ -288,8 +289,7 @@ public class HomeTests
     [Fact]
     public void TheQuestionDatabaseToolNumbersEveryEntryAndLogsTheJson()
     {
-        Play.Start("Intro");
-        new GameObject("Tool").AddComponent<JsonFormatDb>();
+        Play.Start("QuestionsDatabase");
         Play.Do("wait 0.1");
         JObject db = JObject.Parse(Engine.Logs.Last());
         Assert.Equal(12, db.AsArray.Count);
