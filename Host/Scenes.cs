@@ -181,9 +181,7 @@ public static class Scenes
 
     static void Popup(GameObject root)
     {
-        // Active in the scene, so that its Awake has run before the first ShowPopup; closed once awake.
-        PopupSystem popup = Add<PopupSystem>("Popup", root);
-        Engine.AfterWake += popup.ClosePopup;
+        PopupSystem popup = Add<PopupSystem>("Popup", root, false);
         popup.popupText = Label("PopupText", popup.gameObject);
         popup.cancelBtnText = Label("CancelText", popup.gameObject);
         popup.storeBtn = Obj("StoreButton", popup.gameObject);
@@ -299,9 +297,9 @@ public static class Scenes
         tab.playScript = play;
         tab.checkPath = checker;
         tab.challengeModeTitle = Obj("ChallengeTitle", panel, false);
-        tab.redCellBack = Obj("RedCellBack", panel, false);
-        tab.blueCellBack = Obj("BlueCellBack", panel, false);
-        tab.blackCellBack = Obj("BlackCellBack", panel, false);
+        tab.redCellBack = Add<Image>("RedCellBack", panel, false).gameObject;
+        tab.blueCellBack = Add<Image>("BlueCellBack", panel, false).gameObject;
+        tab.blackCellBack = Add<Image>("BlackCellBack", panel, false).gameObject;
         tab.roundText = Label("CategoryName", panel);
         tab.categoryImage = Add<Image>("CategoryImage", panel);
         tab.questionText = Label("Question", panel);

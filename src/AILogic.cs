@@ -323,11 +323,17 @@ public class AILogic : MonoBehaviour {
                 {
                     oppTurnGame.cellValues[position] = 2;
                 }
+                SessionHandler.Instance.currentSession = oppTurnGame;
                 // if current player is local and us as a opponent(remote player that uses AI) is gonna lose with last click, lets finish the game and set that we lose
                 if (string.Equals(oppTurnGame.bluePlayerId, MainGameManager.Instance.LocalPlayerId) && IsThereWinningPathForRed(oppTurnGame.cellValues))
                 {
                     oppTurnGame.finished = true;
                     oppTurnGame.redWins = true;
+                }
+                else if (!string.Equals(oppTurnGame.bluePlayerId, MainGameManager.Instance.LocalPlayerId) && pathChecker.IsThereWinningPathForBlue())
+                {
+                    oppTurnGame.finished = true;
+                    oppTurnGame.redWins = false;
                 }
                 else
                 {
@@ -787,9 +793,8 @@ public class AILogic : MonoBehaviour {
             // it's not red path
             return;
         }
-        curPath.Add(new int[] { xCoord, yCoord});
-        // The same list object is appended for every cell it grows through, so allPaths may hold
-        // one list several times, each copy ending at the newest cell added.
+        // Each cell gets its own copy of the path, so every entry of allPaths ends at its own cell.
+        curPath = new List<int[]>(curPath) { new int[] { xCoord, yCoord} };
         allPaths.Add(curPath);
         List<int[]> neighbours = GetRedCellNeighbours(xCoord, yCoord);
         for (int i = 0; i < neighbours.Count; i++) {

@@ -160,6 +160,10 @@ public class Cell : MonoBehaviour, IPointerClickHandler, IPointerUpHandler, IPoi
         redImage.SetActive(false);
         blueImage.SetActive(false);
         blackImage.SetActive(false);
+        if (categoryImage)
+        {
+            categoryImage.GetComponent<Image>().color = Color.white;
+        }
         switch (cellType)
         {
             case 1:

@@ -439,11 +439,11 @@ public class PathChecker : MonoBehaviour {
             {
                 path = curPath;
             }
-            else if (curPath[curPath.Count - 1][0] > path[path.Count - 1][0])
+            else if (curPath[curPath.Count - 1][1] > path[path.Count - 1][1])
             {
                 path = curPath;
             }
-            else if (curPath[curPath.Count - 1][0] == path[path.Count - 1][0] && curPath.Count > path.Count)
+            else if (curPath[curPath.Count - 1][1] == path[path.Count - 1][1] && curPath.Count > path.Count)
             {
                 path = curPath;
             }
@@ -596,9 +596,9 @@ public class PathChecker : MonoBehaviour {
 
             for (int i = 0; i < neighbours.Count; i++)
             {
-                if (pseudoCellVals[linArrIndex] == 0)
+                if (pseudoCellVals[neighbours[i][0] + (neighbours[i][1] * 5)] == 0)
                 {
-                    pseudoCellVals[linArrIndex] = 1;
+                    pseudoCellVals[neighbours[i][0] + (neighbours[i][1] * 5)] = 1;
                 }
             }
 
@@ -630,9 +630,9 @@ public class PathChecker : MonoBehaviour {
 
             for (int i = 0; i < neighbours.Count; i++)
             {
-                if (pseudoCellVals[linArrIndex] == 0)
+                if (pseudoCellVals[neighbours[i][0] + (neighbours[i][1] * 5)] == 0)
                 {
-                    pseudoCellVals[linArrIndex] = 2;
+                    pseudoCellVals[neighbours[i][0] + (neighbours[i][1] * 5)] = 2;
                 }
             }
 

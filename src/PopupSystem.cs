@@ -8,7 +8,7 @@ public class PopupSystem : MonoBehaviour
     public GameObject storeBtn;
     public GameObject storeWindow;
 
-    float startYCoordOfText;
+    float startYCoordOfText = 17f;
     private void Awake()
     {
         startYCoordOfText = 17f;

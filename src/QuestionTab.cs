@@ -193,6 +193,7 @@ public class QuestionTab : MonoBehaviour
 			case 3:
 				redCellBack.SetActive (false);
 				blueCellBack.SetActive (false);
+				blackCellBack.SetActive (true);
 
 				categoryImage.sprite = playScript.GetSpriteForCategory(category);
 				break;

@@ -169,8 +169,6 @@ namespace UnityEngine
         public static bool EchoLogs = true;
         public static List<string> Logs = new List<string>();
         public static List<GameObject> objects = new List<GameObject>();
-        /// <summary>Called once the scene being built has woken, e.g. to hide a window that had to wake.</summary>
-        public static Action AfterWake;
         internal static List<Routine> routines = new List<Routine>();
         internal static List<Invocation> invokes = new List<Invocation>();
         static List<Object> toDestroy = new List<Object>();
@@ -186,7 +184,7 @@ namespace UnityEngine
                 foreach (Component c in go.components) c.destroyed = true;
             }
             objects.Clear(); routines.Clear(); invokes.Clear(); toDestroy.Clear(); Logs.Clear();
-            time = 0; pendingScene = null; sceneName = null; AfterWake = null;
+            time = 0; pendingScene = null; sceneName = null;
         }
 
         /// <summary>Ends the scene's objects (not those kept on load), builds the named scene, then wakes it.</summary>
@@ -200,9 +198,6 @@ namespace UnityEngine
             building = null;
             foreach (GameObject go in built)
                 if (go.activeInHierarchy) Wake(go);
-            Action after = AfterWake;
-            AfterWake = null;
-            after?.Invoke();
         }
 
         internal static void RequestScene(string name) { pendingScene = name; }

@@ -216,6 +216,16 @@ public class GameFieldTests
     }
 
     [Fact]
+    public void AWinTwoCellsAwayCountsTheCellsAroundThePlannedOne()
+    {
+        Play.Field(Play.Board("00000 11100 00000 00000"));
+        Assert.True(Play.Get<PathChecker>("Board").WillWinInTwoCells(3, 1));
+        Play.Field(Play.Board("02000 02000 00000 00000"), setup: game => { game.redPlayerId = "AI Dana"; game.bluePlayerId = "player1"; });
+        Assert.True(Play.Get<PathChecker>("Board").WillWinInTwoCells(1, 2));
+        Assert.False(Play.Get<PathChecker>("Board").WillWinInTwoCells(4, 2));
+    }
+
+    [Fact]
     public void AWonChallengeFreesTheOpponentsCell()
     {
         Game game = Play.Field(Play.Board("00002 00000 00000 00000"));

@@ -160,6 +160,12 @@ public class HomeTests
         Assert.True(Stored(0).finished);
         Assert.False(Stored(0).redWins);
         Assert.Equal(2, Stored(0).cellValues[17]);
+        Game retried = Game("20000 20000 20000 00000");
+        retried.isThereAnswerCell = true;
+        retried.cellToAnswerY = 3;
+        Home(6, 0, retried);
+        Assert.True(Stored(0).finished);
+        Assert.Equal(4, Stored(0).cellValues.Count(value => value == 2));
     }
 
     [Fact]
@@ -170,6 +176,18 @@ public class HomeTests
         Assert.Equal(new[] { 1, 1, 1, 1, 1 }, done.cellValues.Skip(15));
         Assert.True(done.finished);
         Assert.True(done.redWins);
+    }
+
+    [Fact]
+    public void ARedComputerSeesAWinningChainThatBranchesAfterReachingTheRightColumn()
+    {
+        Game game = Game("22222 11212 22120 22122", "blue");
+        game.isThereAnswerCell = true;
+        game.cellToAnswerX = 4;
+        game.cellToAnswerY = 2;
+        Home(6, 0, game);
+        Assert.True(Stored(0).finished);
+        Assert.True(Stored(0).redWins);
     }
 
     [Fact]
