@@ -36,13 +36,13 @@ public class GamePlay : MonoBehaviour
     public bool gameFinished, redWon;
     public int numberOfFreeTimers = 1, numberOfFreeSwitches = 1, numberOfFreeLetters = 1, numberOfFreeBombs = 1;
 
-    JObject questions;
+    JSONNode questions;
     List<string> categories = new List<string>();
     int currentQuestion = -1;
 
     void Start()
     {
-        questions = JObject.Parse(MainGameManager.Instance.LoadQuestions());
+        questions = JSONNode.Parse(MainGameManager.Instance.LoadQuestions());
         for (int i = 0; i < questions.AsArray.Count; i++)
         {
             if (!categories.Contains(questions[i]["category"].Value))
@@ -128,7 +128,7 @@ public class GamePlay : MonoBehaviour
             }
         }
         currentQuestion = fitting[Random.Range(0, fitting.Count)];
-        JObject q = questions[currentQuestion];
+        JSONNode q = questions[currentQuestion];
         int rightAnswer = q["rightAnswer"].AsInt;
         questionTab.SetQuestion(fromQuestTab, challengeMode, q["type"].AsInt, q["difficulty"].AsInt, roundNo, category, q["categoryName"].Value,
             q["question"].Value, q["answer1"].Value, q["answer2"].Value, q["answer3"].Value, q["answer4"].Value,

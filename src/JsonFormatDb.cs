@@ -10,14 +10,14 @@ public class JsonFormatDb : MonoBehaviour
 	void Start () {
 		string txtContents = MainGameManager.Instance.LoadQuestions();
 		
-		JObject jObj = JObject.Parse(txtContents);
+		JSONNode questions = JSONNode.Parse(txtContents);
 
-		for (int i = 0; i < jObj.AsArray.Count; i++) {
-			jObj[i]["questionId"].AsInt = i;
-			jObj[i]["id"].AsInt = i;
+		for (int i = 0; i < questions.AsArray.Count; i++) {
+			questions[i]["questionId"].AsInt = i;
+			questions[i]["id"].AsInt = i;
 		}
 
-		Debug.Log (jObj.ToString ());
+		Debug.Log (questions.ToString ());
 	}
 
 }

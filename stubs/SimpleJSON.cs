@@ -1,21 +1,21 @@
-// Stand-in for SimpleJSON's node, under the name the scripts use; System.Text.Json does the parsing.
+// Stand-in for SimpleJSON's JSONNode; System.Text.Json does the parsing.
 using System.Text.Json.Nodes;
 
 namespace SimpleJSON
 {
-    public class JObject
+    public class JSONNode
     {
         JsonNode node;
         JsonObject parent;
         string key;
 
-        JObject(JsonNode node, JsonObject parent = null, string key = null) { this.node = node; this.parent = parent; this.key = key; }
+        JSONNode(JsonNode node, JsonObject parent = null, string key = null) { this.node = node; this.parent = parent; this.key = key; }
 
-        public static JObject Parse(string json) { return new JObject(JsonNode.Parse(json)); }
+        public static JSONNode Parse(string json) { return new JSONNode(JsonNode.Parse(json)); }
 
         public JsonArray AsArray { get { return node.AsArray(); } }
-        public JObject this[int index] { get { return new JObject(node.AsArray()[index]); } }
-        public JObject this[string name] { get { return new JObject(node?[name], node as JsonObject, name); } }
+        public JSONNode this[int index] { get { return new JSONNode(node.AsArray()[index]); } }
+        public JSONNode this[string name] { get { return new JSONNode(node?[name], node as JsonObject, name); } }
 
         /// <summary>A missing key reads 0 and is created when set, as in SimpleJSON.</summary>
         public int AsInt

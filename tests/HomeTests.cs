@@ -309,7 +309,7 @@ public class HomeTests
     {
         Play.Start("QuestionsDatabase");
         Play.Do("wait 0.1");
-        JObject db = JObject.Parse(Engine.Logs.Last());
+        JSONNode db = JSONNode.Parse(Engine.Logs.Last());
         Assert.Equal(12, db.AsArray.Count);
         Assert.Equal(7, db[7]["questionId"].AsInt);
         Assert.Equal(11, db[11]["id"].AsInt);

@@ -34,7 +34,7 @@ public static class Play
     /// <summary>The shown question's right answer number and text, from the question database.</summary>
     public static (int number, string text) Right()
     {
-        JObject db = JObject.Parse(MainGameManager.Instance.LoadQuestions());
+        JSONNode db = JSONNode.Parse(MainGameManager.Instance.LoadQuestions());
         string shown = Text("Question");
         for (int i = 0; i < db.AsArray.Count; i++)
         {
