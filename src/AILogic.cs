@@ -469,8 +469,6 @@ public class AILogic : MonoBehaviour {
                 else
                 {
                     Debug.Log("AI failed to answer");
-                    int position = yCoord * 5;
-                    position += xCoord;
                     // A failed answer does not claim the cell. It is stored as the answer cell, so
                     // the next AI turn retries it first.
                     oppTurnGame.isThereAnswerCell = true;
@@ -655,8 +653,6 @@ public class AILogic : MonoBehaviour {
                 else
                 {
                     Debug.Log("BLUE AI: failed to answer");
-                    int position = yCoord * 5;
-                    position += xCoord;
                     oppTurnGame.isThereAnswerCell = true;
                     oppTurnGame.cellToAnswerX = xCoord;
                     oppTurnGame.cellToAnswerY = yCoord;

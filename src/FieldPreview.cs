@@ -11,9 +11,9 @@ public class FieldPreview : MonoBehaviour
 	public void PopulateField (int[] cellValues) {
 		for (int i = 0; i < (cells.Length); i++) {
 			// Same 5-wide layout as the game board: index = x + y * 5.
-			int tmpCellIndex = cells [i].cellX + cells [i].cellY * 5;
+			int cellIndex = cells [i].cellX + cells [i].cellY * 5;
 
-			cells [i].SetCellType (cellValues[tmpCellIndex]);
+			cells [i].SetCellType (cellValues[cellIndex]);
 		}
 	}
 }

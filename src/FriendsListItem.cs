@@ -49,9 +49,8 @@ public class FriendsListItem : MonoBehaviour
         {
             CancelInvoke("LoadPhoto");
             Texture2D userPhoto = PhotosLoader.Instance.GetUserPhoto(photoUrl);
-            Sprite photoSprite = new Sprite();
             // Whole-texture sprite with a centred pivot.
-            photoSprite = Sprite.Create(userPhoto, new Rect(0, 0, userPhoto.width, userPhoto.height), new Vector2(0.5f, 0.5f));
+            Sprite photoSprite = Sprite.Create(userPhoto, new Rect(0, 0, userPhoto.width, userPhoto.height), new Vector2(0.5f, 0.5f));
             friendPhoto.sprite = photoSprite;
         }
     }

@@ -22,7 +22,7 @@ public class PathChecker : MonoBehaviour {
     //creates a path going to the right for the red player starting with cells where the x coordinate is 0
     void CreateRedPathFromCellandPath(int xCoord, int yCoord, List<int[]> curPath, int[] pseudoField)
     {
-        int[] cellVals = new int[20];
+        int[] cellVals;
 
         // Reads the board from GamePlay when it is set, otherwise from the current session, so the
         // search also works without a GamePlay reference.
@@ -268,7 +268,7 @@ public class PathChecker : MonoBehaviour {
 
     void CreateBluePathFromCellandPath(int xCoord, int yCoord, List<int[]> curPath, int[] pseudoField)
     {
-        int[] cellVals = new int[20];
+        int[] cellVals;
 
         if (playScript)
         {

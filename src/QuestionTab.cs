@@ -740,12 +740,12 @@ public class QuestionTab : MonoBehaviour
     void ActuallyRemove2WrongAnswers(){
         AnalyticsManager.Instance.SendUseHelp ("remove answer");
         //remove two wrong answers
-        int tmp = 0;
+        int answerToHide;
 
         for (int i = 2; i > 0; i--) {
-            tmp = wrongAnswers[RandomUnity.Range(0,wrongAnswers.Count)];
+            answerToHide = wrongAnswers[RandomUnity.Range(0,wrongAnswers.Count)];
 
-            switch (tmp) {
+            switch (answerToHide) {
                 case 1:
                     answer1Button.SetNonActive ();
                 break;
@@ -760,7 +760,7 @@ public class QuestionTab : MonoBehaviour
                 break;
             }
 
-            wrongAnswers.Remove(tmp);
+            wrongAnswers.Remove(answerToHide);
             removedWrongAnswers++;
         }
     }
