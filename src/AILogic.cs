@@ -897,7 +897,7 @@ public class AILogic : MonoBehaviour {
             }
         }
         Debug.Log("Has winning path red:" + hasWinningPath + "\n");
-        Debug.Log("Largest path blue:\n");
+        Debug.Log("Largest path red:\n");
         for(int i = 0; i < biggestPath.Count; i++)
         {
             Debug.Log(biggestPath[i][0] + " " + biggestPath[i][1] + "\n");

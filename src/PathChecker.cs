@@ -206,7 +206,7 @@ public class PathChecker : MonoBehaviour {
 
         Debug.Log("Has winning path red:" + hasWon + "\n");
 
-        Debug.Log("Largest path blue:\n");
+        Debug.Log("Largest path red:\n");
 
         for (int i = 0; i < path.Count; i++)
         {
